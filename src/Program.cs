@@ -925,7 +925,7 @@ namespace Tardis
                         {
                             hour += 12;
                         }
-                        else if (hour == 12)
+                        else if (hour == 12 && maTS.Groups[7].Value.Equals("AM"))
                             hour = 0;
                         dateTime = new DateTime(Convert.ToInt32(maTS.Groups[3].Value), Convert.ToInt32(maTS.Groups[1].Value), Convert.ToInt32(maTS.Groups[2].Value), hour, Convert.ToInt32(maTS.Groups[5].Value), Convert.ToInt32(maTS.Groups[6].Value));
                         restOfStringOffset = maTS.Groups[0].Value.Length;
@@ -1041,7 +1041,7 @@ namespace Tardis
             TimeSpan currentOffset = localZone.GetUtcOffset(DateTime.Now);
             DefaultUTC = (int)currentOffset.TotalMinutes;
             s2 = (DefaultUTC < 0) ? "-" : "+";
-            s2 += currentOffset.Hours.ToString("D2") + ":" + currentOffset.Minutes.ToString("D2");
+            s2 += Math.Abs(currentOffset.Hours).ToString("D2") + ":" + Math.Abs(currentOffset.Minutes).ToString("D2");
 
             return s2;
         }
