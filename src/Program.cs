@@ -421,6 +421,7 @@ namespace Tardis
             MaxTime = -1;
             FirstTime = Int64.MaxValue;
             _lastLogEntryIndex = -1;
+            LogUTCBase = DefaultUTC; // packet text entries are added without AddLogLine, which sets it too
             indexEntry = null;  // INDEX
         }
 
