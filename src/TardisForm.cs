@@ -182,7 +182,9 @@ namespace Tardis
                 Point p = new Point(panelStartX, panelOverFloor.Location.Y);
                 panelOverFloor.Location = p;
                 panelOverFloor.Visible = true;
-                // The timer polls Program's state to drive the progress display.
+                // The timer polls Program's state to drive the progress display. A merge can end
+                // before the first tick sees it run, so the click marks the run too.
+                bOneShot = true;
                 Program.ProcessFiles();
             }
             else
@@ -243,8 +245,8 @@ namespace Tardis
             }
             else
             {
-                // bOneShot is set on any tick during processing. The reset runs once on the first
-                // idle tick after a run ends, not on every idle tick.
+                // bOneShot is set by the click and on any tick during processing. The reset runs
+                // once on the first idle tick after a run ends, not on every idle tick.
                 if (bOneShot)
                 {
                     processButton.Text = processButtonText;
