@@ -182,8 +182,9 @@ namespace Tardis
                 Point p = new Point(panelStartX, panelOverFloor.Location.Y);
                 panelOverFloor.Location = p;
                 panelOverFloor.Visible = true;
-                // The timer polls Program's state to drive the progress display. A merge can end
-                // before the first tick sees it run, so the click marks the run too.
+                // The timer polls Program's state to drive the progress display. The run is marked
+                // here, as a merge can end before the first tick sees it.
+                Program._bProcessContinue = true;
                 bOneShot = true;
                 Program.ProcessFiles();
             }
