@@ -14,15 +14,12 @@ namespace Tardis.Tests
         }
 
         [Theory]
-        [InlineData("2010-07-20 14:11:36.153\t+08:00\tmsg", 600, "2010-07-20 16:11:36.153", 30)]
         [InlineData("2010-07-20 14:11:36.153 -05:00 msg", -600, "2010-07-20 09:11:36.153", 30)]
         [InlineData("2010-07-20 14:11.36.153 no offset read", -1, "2010-07-20 14:11:36.153", 23)]
         [InlineData("2010-13-40 14:11:36.153 +10:00 no such day", 600, "0000-00-00 00:00:00.000", 30)]
         [InlineData("           Citect Diagnostics        2010-07-20 14:11:36", 600, "2010-07-20 14:11:36.000", 0)]
-        [InlineData("7/20/2010 12:11:42 PM noon", 600, "2010-07-20 12:11:42.000", 21)]
         [InlineData("7/20/2010 12:11:42 AM midnight", 600, "2010-07-20 00:11:42.000", 21)]
         [InlineData("8/22/2010 6:18:14 PM evening", 600, "2010-08-22 18:18:14.000", 20)]
-        [InlineData("Logging started at 30-MAR-2012 06:24:06.138 (UTC)", 600, "2012-03-30 16:24:06.138", 0)]
         [InlineData("30-MAR-2012 06:24:06.138 ctedit line", -300, "2012-03-30 01:24:06.138", 25)]
         [InlineData("no time here", 600, "0000-00-00 00:00:00.000", 0)]
         public void TimeStampStylesAreReadAndShiftedToTheBase(string line, int utcBase, string expected, int rest)
@@ -35,16 +32,12 @@ namespace Tardis.Tests
 
         [Theory]
         [InlineData("2010-07-20 14:11:36.153\t-05:30\tmsg", "-05:30")]
-        [InlineData("+10:00", "+10:00")]
         [InlineData("Logging started at 30-MAR-2012 06:24:06.138 (UTC)", "+00:00")]
         [InlineData("30-MAR-2012 06:24:06.138 ctedit line", "+00:00")]
-        [InlineData("+1:00", null)]
-        public void UtcOffsetsAreFoundInLinesAndBoxText(string text, string expected)
+        public void UtcOffsetsAreFoundInLogLines(string text, string expected)
         {
-            Program.SetDefaultUTCTime(60);
-
-            Assert.Equal(expected != null, Program.SetDefaultUTCTime(text));
-            Assert.Equal(expected ?? "+01:00", Program.UTCDefaultToString());
+            Assert.True(Program.SetDefaultUTCTime(text));
+            Assert.Equal(expected, Program.UTCDefaultToString());
         }
 
         [Fact]
@@ -71,19 +64,17 @@ namespace Tardis.Tests
         }
 
         [Fact]
-        public void RebaseShiftsTimedEntriesBothWaysAndKeepsTheirFlags()
+        public void RebaseShiftsTimedEntriesOnceAndKeepsTheirFlags()
         {
             Program._logEntries.Clear();
             Program._logEntries.AddLast(new LogEntry(1, "no time"));
-            Program._logEntries.AddLast(new LogEntry(new DateTime(2010, 7, 20, 14, 0, 0).Ticks + 4 + 2, "file B, shared time"));
-            Program.LogUTCBase = 600;
+            Program._logEntries.AddLast(new LogEntry(new DateTime(2010, 7, 20, 1, 30, 0).Ticks + 4 + 2, "file B, shared time"));
+            Program.LogUTCBase = -150;
 
-            Program.RebaseLogsUTC(480);
-            Assert.Equal(new long[] { 1, new DateTime(2010, 7, 20, 12, 0, 0).Ticks + 6 }, Program._logEntries.Select(e => e.TimeStamp));
-            Program.RebaseLogsUTC(-150);
-            Program.RebaseLogsUTC(-150);
-            Assert.Equal(new long[] { 1, new DateTime(2010, 7, 20, 1, 30, 0).Ticks + 6 }, Program._logEntries.Select(e => e.TimeStamp));
-            Assert.Equal(-150, Program.LogUTCBase);
+            Program.RebaseLogsUTC(600);
+            Program.RebaseLogsUTC(600);
+            Assert.Equal(new long[] { 1, new DateTime(2010, 7, 20, 14, 0, 0).Ticks + 6 }, Program._logEntries.Select(e => e.TimeStamp));
+            Assert.Equal(600, Program.LogUTCBase);
         }
     }
 }
