@@ -836,6 +836,7 @@ namespace Tardis
         /// </summary>
         public static void SetFileListFlagging()
         {
+            fileListType = new char[_fileList.Count];
             for (int i = 0; i < _fileList.Count; i++)
             {
                 FileInfo f1 = new FileInfo(_fileList[i]);

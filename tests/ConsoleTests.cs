@@ -50,6 +50,11 @@ namespace Tardis.Tests
                 "2010-07-20 14:11:40.000\tSAX|\ta line with no time",
                 "2010-07-20 14:11:40.000\tTB |\t same time B",
                 "2010-07-20 14:11:41.000\tTB  \tLogging started at 20-JUL-2010 04:11:41.000 (UTC)" }, Body(output));
+
+            // More than a hundred input files.
+            string[] many = Enumerable.Range(0, 101).Select(i => Write("many/" + i + ".log", "2010-07-20 14:11:36.153 +10:00 file " + i)).ToArray();
+            Run(new[] { "-I" }.Concat(many).Concat(new[] { "-O", output }).ToArray());
+            Assert.Contains(Body(output), line => line.EndsWith("\t file 100"));
         }
 
         [Fact]
