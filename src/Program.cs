@@ -812,7 +812,7 @@ namespace Tardis
             if (rounded != 0)
             {
                 DateTime ft = new DateTime(rounded);
-                fileStr = ft.ToString("yyyy-MM-dd_HHmmss");
+                fileStr = ft.ToString("yyyy-MM-dd_HHmmss", CultureInfo.InvariantCulture);
             }
             else
             {
@@ -955,7 +955,7 @@ namespace Tardis
                         try
                         {
                             // 30-MAR-2012 06:24:06.138
-                            int month = Convert.ToDateTime(maTS.Groups[2].Value + " 01, 1900").Month;
+                            int month = Convert.ToDateTime(maTS.Groups[2].Value + " 01, 1900", CultureInfo.InvariantCulture).Month;
                             dateTime = new DateTime(Convert.ToInt32(maTS.Groups[3].Value), month, Convert.ToInt32(maTS.Groups[1].Value), Convert.ToInt32(maTS.Groups[4].Value), Convert.ToInt32(maTS.Groups[5].Value), Convert.ToInt32(maTS.Groups[6].Value), Convert.ToInt32(maTS.Groups[7].Value));
                             if (nUTCBase != -1)
                             {
@@ -1071,7 +1071,7 @@ namespace Tardis
             if (rounded != 0)
             {
                 DateTime dateTime = new DateTime(rounded);
-                return dateTime.ToString(string.Format("yyyy-MM-dd HH:mm:ss.{0:000}", dateTime.Millisecond));
+                return dateTime.ToString(string.Format("yyyy-MM-dd HH:mm:ss.{0:000}", dateTime.Millisecond), CultureInfo.InvariantCulture);
             }
             return "0000-00-00 00:00:00.000";
         }

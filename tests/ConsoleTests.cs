@@ -10,12 +10,15 @@ namespace Tardis.Tests
     // The command-line jobs, each through Tardis.exe run under Mono with arguments.
     public class ConsoleTests : TempFolder
     {
+        private string culture = "C.UTF-8";
+
         private string Run(params string[] args)
         {
             ProcessStartInfo start = new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Tardis.exe") }.Concat(args).Select(a => "\"" + a + "\"")));
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
             start.EnvironmentVariables["TMPDIR"] = dir;
+            start.EnvironmentVariables["LANG"] = culture;
             using (Process process = Process.Start(start))
             {
                 string output = process.StandardOutput.ReadToEnd();
@@ -43,13 +46,19 @@ namespace Tardis.Tests
             Assert.Contains("0000-00-00 00:00:00.000\t    \tAll times are relative to the +10:00 time zone", all);
             Assert.Contains("0000-00-00 00:00:00.000\tSA  \t" + syslog, all);
             Assert.Contains("0000-00-00 00:00:00.000\tTB  \t" + trace, all);
-            Assert.Equal(new[] {
+            string[] merged = {
                 "2010-07-20 12:11:42.000\tTB  \t noon line",
                 "2010-07-20 14:11:36.153\tSA  \tstart",
                 "2010-07-20 14:11:40.000\tSA |\tsame time A",
                 "2010-07-20 14:11:40.000\tSAX|\ta line with no time",
                 "2010-07-20 14:11:40.000\tTB |\t same time B",
-                "2010-07-20 14:11:41.000\tTB  \tLogging started at 20-JUL-2010 04:11:41.000 (UTC)" }, Body(output));
+                "2010-07-20 14:11:41.000\tTB  \tLogging started at 20-JUL-2010 04:11:41.000 (UTC)" };
+            Assert.Equal(merged, Body(output));
+
+            // A machine whose culture has its own month names and calendar merges the same.
+            culture = "ar_SA.UTF-8";
+            Run("-I", syslog, trace, "-O", output);
+            Assert.Equal(merged, Body(output));
 
             // More than a hundred input files.
             string[] many = Enumerable.Range(0, 101).Select(i => Write("many/" + i + ".log", "2010-07-20 14:11:36.153 +10:00 file " + i)).ToArray();
