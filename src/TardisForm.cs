@@ -158,6 +158,7 @@ namespace Tardis
             int restoreSelect = listofFiles.SelectedIndex - 1;
             listofFiles.Items.RemoveAt(restoreSelect + 1);
             Program.SetFileList((string[])(new ArrayList(listofFiles.Items)).ToArray(typeof(string)));
+            processButton.Enabled = (listofFiles.Items.Count > 1);
 		}
 
 		private void buttonDown_Click(object sender, System.EventArgs e)
