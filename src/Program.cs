@@ -849,9 +849,9 @@ namespace Tardis
 
         /// <summary>
         /// Returns DateTime ticks, or 0 when no format matches or parsing fails. restOfStringOffset
-        /// is the length of the matched timestamp, so the caller can strip it. With a base offset
-        /// (not -1), the time is shifted from the line's own offset to that base: for example a
-        /// +08:00 line read against a +10:00 base (600) gains 120 minutes.
+        /// is where the text after the matched timestamp starts, so the caller can strip it. With a
+        /// base offset (not -1), the time is shifted from the line's own offset to that base: for
+        /// example a +08:00 line read against a +10:00 base (600) gains 120 minutes.
         /// </summary>
         static public Int64 TimeStampToInt64(string sInfo, int nUTCBase, ref int restOfStringOffset)
         {
@@ -894,7 +894,7 @@ namespace Tardis
                 {
                     dateTime = new DateTime(0);
                 }
-                restOfStringOffset = maTS.Groups[0].Value.Length;
+                restOfStringOffset = maTS.Index + maTS.Length;
             }
             else if (sInfo.Contains("           Citect Diagnostics        "))
             {
@@ -930,7 +930,7 @@ namespace Tardis
                         else if (hour == 12 && maTS.Groups[7].Value.Equals("AM"))
                             hour = 0;
                         dateTime = new DateTime(Convert.ToInt32(maTS.Groups[3].Value), Convert.ToInt32(maTS.Groups[1].Value), Convert.ToInt32(maTS.Groups[2].Value), hour, Convert.ToInt32(maTS.Groups[5].Value), Convert.ToInt32(maTS.Groups[6].Value));
-                        restOfStringOffset = maTS.Groups[0].Value.Length;
+                        restOfStringOffset = maTS.Index + maTS.Length;
                     }
                     catch
                     {
@@ -945,7 +945,7 @@ namespace Tardis
                     if (!maTS.Success)
                     {
                         maTS = exCS2.Match(sInfo);
-                        restOfStringOffset = maTS.Groups[0].Value.Length;
+                        restOfStringOffset = maTS.Index + maTS.Length;
                     }
                     else
                         restOfStringOffset = 0;
