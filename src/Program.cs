@@ -785,7 +785,8 @@ namespace Tardis
                     {
                         string file_ext = Path.GetExtension(entry.FilenameInZip);
                         if (string.Compare(".INI", file_ext, StringComparison.InvariantCultureIgnoreCase) != 0 &&
-                            string.Compare(".DMP", file_ext, StringComparison.InvariantCultureIgnoreCase) != 0)
+                            string.Compare(".DMP", file_ext, StringComparison.InvariantCultureIgnoreCase) != 0 &&
+                            Path.GetFileName(entry.FilenameInZip).Length > 0) // not a folder
                         {
                             // Members with the same file name in different archives extract to the
                             // same temp path. The later one overwrites the file, and the Contains

@@ -95,6 +95,7 @@ namespace Tardis.Tests
             string zip = Path.Combine(dir, "logs.zip");
             using (ZipArchive archive = new ZipArchive(File.Create(zip), ZipArchiveMode.Create))
             {
+                archive.CreateEntry("logs/");
                 string[] names = { "one.log", "two.log", "setup.INI", "crash.dmp", "ComboLog_old.txt" };
                 for (int i = 0; i < names.Length; i++)
                     using (StreamWriter writer = new StreamWriter(archive.CreateEntry(names[i]).Open()))
