@@ -861,11 +861,11 @@ namespace Tardis
 
             restOfStringOffset = 0;
 
-            // When nUTCBase is -1, only the date and time are matched, and no offset is read or
-            // applied.
+            // When nUTCBase is -1, or the time has no offset, only the date and time are matched,
+            // and no offset is read or applied.
             if (nUTCBase != -1)
                 maTS = exTS.Match(sInfo);
-            else
+            if (nUTCBase == -1 || !maTS.Success)
                 maTS = exTS2.Match(sInfo);
             if (maTS.Success)
             {
@@ -873,7 +873,7 @@ namespace Tardis
                 {
                     // 2010-06-22 11:07:40.537 +08:00
                     dateTime = new DateTime(Convert.ToInt32(maTS.Groups[1].Value), Convert.ToInt32(maTS.Groups[2].Value), Convert.ToInt32(maTS.Groups[3].Value), Convert.ToInt32(maTS.Groups[4].Value), Convert.ToInt32(maTS.Groups[5].Value), Convert.ToInt32(maTS.Groups[6].Value), Convert.ToInt32(maTS.Groups[7].Value));
-                    if (nUTCBase != -1)
+                    if (nUTCBase != -1 && maTS.Groups[8].Success)
                     {
                         verifyUTC = Convert.ToInt32(maTS.Groups[9].Value);
                         verifyUTC *= 60;

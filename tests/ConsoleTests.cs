@@ -37,7 +37,8 @@ namespace Tardis.Tests
             string trace = Write("trace.log",
                 "2010-07-20 06:11:40.000 +02:00 same time B",
                 "7/20/2010 12:11:42 PM noon line",
-                "Logging started at 20-JUL-2010 04:11:41.000 (UTC)");
+                "Logging started at 20-JUL-2010 04:11:41.000 (UTC)",
+                "2010-07-20 14:11:37.000 no offset");
             string output = Path.Combine(dir, "out.txt");
 
             Run("-I", syslog, trace, "-O", output);
@@ -49,6 +50,7 @@ namespace Tardis.Tests
             string[] merged = {
                 "2010-07-20 12:11:42.000\tTB  \t noon line",
                 "2010-07-20 14:11:36.153\tSA  \tstart",
+                "2010-07-20 14:11:37.000\tTB  \t no offset",
                 "2010-07-20 14:11:40.000\tSA |\tsame time A",
                 "2010-07-20 14:11:40.000\tSAX|\ta line with no time",
                 "2010-07-20 14:11:40.000\tTB |\t same time B",
