@@ -648,7 +648,7 @@ namespace Tardis
                                 if (match.Success)
                                 {
                                     log += ", ";
-                                    log += match.Groups[0].Value;
+                                    log += match.Groups[0].Value.TrimEnd('\r');
                                 }
                             }
                             // schedule to output to combo log

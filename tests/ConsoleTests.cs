@@ -145,7 +145,8 @@ namespace Tardis.Tests
                 "2010-07-20 14:11:36.153\tCA  \t    IOA: 1001",
                 "2010-07-20 14:11:36.153\tCA  \t    Value: ON",
                 "2010-07-20 14:11:37.000\tCA  \tSrc IP: 10.0.0.2, Dst IP: 10.0.0.1, Src Port: 50000, Dst Port: 2404, Flags: 0x10 (ACK)" },
-                Body(output).Select(l => l.TrimEnd('\r')));
+                Body(output));
+            Assert.DoesNotContain("\r" + Environment.NewLine, File.ReadAllText(output));
         }
     }
 }
