@@ -225,8 +225,8 @@ namespace Tardis
                                 bOk = false;
                                 if (DefaultUTC == -1) // UTC has not being set yet so use first UTC as the default UTC
                                     SetDefaultUTCTime(utc);
-                                int yyy = 0;
-                                Int64 timeUTC = TimeStampToInt64(line, utc, ref yyy);
+                                int restOfStringOffset = 0;
+                                Int64 timeUTC = TimeStampToInt64(line, utc, ref restOfStringOffset);
                                 SetDefaultOutputPath(_fileList[0], timeUTC); // the first file loaded will establish a default output name
                                 bOk2 = true;
                             }
@@ -407,10 +407,10 @@ namespace Tardis
             t = TimeStampToInt64(s0, 8 * 60, ref roff);
             t = TimeStampToInt64(s0, 11 * 60, ref roff);
 
-            int num = GetTimeStampUTC(s0);
-            num = GetTimeStampUTC(s1);
-            num = GetTimeStampUTC(s2);
-            num = GetTimeStampUTC(s3);
+            int utc = GetTimeStampUTC(s0);
+            utc = GetTimeStampUTC(s1);
+            utc = GetTimeStampUTC(s2);
+            utc = GetTimeStampUTC(s3);
         }
 
         static private void InitLogHandling()

@@ -352,10 +352,10 @@ namespace Tardis
 		private void linkHelp_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
 			string helpURL = "http://wiki.example/doku.php?id=tools:masterlist:tardis#how_to_use";
-			string returnString = System.Environment.UserDomainName;
+			string domainName = System.Environment.UserDomainName;
 			// Users outside this domain get the readme next to the executable instead of the wiki
 			// page.
-			if (!returnString.Equals("EXAMPLEDOM"))
+			if (!domainName.Equals("EXAMPLEDOM"))
 			{
 				helpURL = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
 				helpURL += "\\readme.txt";
