@@ -504,7 +504,7 @@ namespace Tardis
         /// </summary>
         static void SetListFlagging()
         {
-            Int64 lastExact = -1;
+            Int64 lastRounded = -1;
             int lastFileIndex = -1;
 
             bool bSameTS = false;
@@ -522,9 +522,9 @@ namespace Tardis
 
                 // The start of a new rounded-time group. sameTSList remembers its first node so
                 // earlier members can be flagged once a second file shows up in the group.
-                if (lastExact != rounded)
+                if (lastRounded != rounded)
                 {
-                    lastExact = rounded;
+                    lastRounded = rounded;
                     sameTSList = indexEntry;
                     lastFileIndex = thisFileIndex;
                     bSameTS = false;
@@ -684,11 +684,11 @@ namespace Tardis
                                 match = Regex.Match(sLine, regexp, RegexOptions.Compiled | RegexOptions.CultureInvariant);
                                 if (match.Success)
                                 {
-                                    DateTime dateTime3;
+                                    DateTime dateTime;
                                     string[] formats = { "MMM dd, yyyy HH:mm:ss.fff", "MMM d, yyyy HH:mm:ss.fff" };
-                                    if (DateTime.TryParseExact(match.Groups[0].Value, formats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out dateTime3))
+                                    if (DateTime.TryParseExact(match.Groups[0].Value, formats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out dateTime))
                                     {
-                                        thisTS = dateTime3.ToBinary();
+                                        thisTS = dateTime.ToBinary();
                                         // Same file-index packing as AddLogLine, so the Pcap
                                         // entries sort and flag like any other source.
                                         thisTS += fileIndex * TimeNoFlags;
@@ -883,11 +883,11 @@ namespace Tardis
                         if (verifyUTC != nUTCBase)
                         {
                             verifyUTC = nUTCBase - verifyUTC;
-                            TimeSpan timeSpan2 = new TimeSpan(0, 0, Math.Abs(verifyUTC), 0);
+                            TimeSpan timeSpan = new TimeSpan(0, 0, Math.Abs(verifyUTC), 0);
                             if (verifyUTC >= 0)
-                                dateTime = dateTime.Add(timeSpan2);
+                                dateTime = dateTime.Add(timeSpan);
                             else
-                                dateTime = dateTime.Subtract(timeSpan2);
+                                dateTime = dateTime.Subtract(timeSpan);
                         }
                     }
                 }
@@ -964,11 +964,11 @@ namespace Tardis
                                 if (verifyUTC != nUTCBase)
                                 {
                                     verifyUTC = nUTCBase - verifyUTC;
-                                    TimeSpan timeSpan2 = new TimeSpan(0, 0, Math.Abs(verifyUTC), 0);
+                                    TimeSpan timeSpan = new TimeSpan(0, 0, Math.Abs(verifyUTC), 0);
                                     if (verifyUTC >= 0)
-                                        dateTime = dateTime.Add(timeSpan2);
+                                        dateTime = dateTime.Add(timeSpan);
                                     else
-                                        dateTime = dateTime.Subtract(timeSpan2);
+                                        dateTime = dateTime.Subtract(timeSpan);
                                 }
                             }
                         }
