@@ -440,9 +440,8 @@ namespace Tardis
             // 1000 and TimeNoFlags 4 this leaves room for 250 file slots before the offset spills
             // into the next rounded value.
             TS += nFileIndex * TimeNoFlags;
-            var str = sLog.Substring(RestOfStrLen);
 
-            _lastLogEntryIndex = AddToList(TS, str);
+            _lastLogEntryIndex = AddToList(TS, sLog.Substring(RestOfStrLen));
         }
 
         static public int AddToList(Int64 timeStamp, string sMessage)

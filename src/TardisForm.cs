@@ -141,7 +141,7 @@ namespace Tardis
             // valid row. The list box order is then copied back so Program merges in the order
             // shown.
             string sTemp = (string)listofFiles.Items[listofFiles.SelectedIndex - 1];
-			listofFiles.Items[listofFiles.SelectedIndex - 1] = (string)listofFiles.Items[listofFiles.SelectedIndex];
+			listofFiles.Items[listofFiles.SelectedIndex - 1] = listofFiles.Items[listofFiles.SelectedIndex];
 			listofFiles.Items[listofFiles.SelectedIndex] = sTemp;
 			listofFiles.SetSelected(listofFiles.SelectedIndex - 1, true);
             // Program's file list is rebuilt from the list box items after each move, so the two
@@ -166,7 +166,7 @@ namespace Tardis
             if (Program._bProcessContinue)
                 return;
             string sTemp = (string)listofFiles.Items[listofFiles.SelectedIndex + 1];
-			listofFiles.Items[listofFiles.SelectedIndex + 1] = (string)listofFiles.Items[listofFiles.SelectedIndex];
+			listofFiles.Items[listofFiles.SelectedIndex + 1] = listofFiles.Items[listofFiles.SelectedIndex];
 			listofFiles.Items[listofFiles.SelectedIndex] = sTemp;
 			listofFiles.SetSelected(listofFiles.SelectedIndex + 1, true);
             Program.SetFileList((string[])(new System.Collections.ArrayList(listofFiles.Items)).ToArray(typeof(string)));
@@ -259,11 +259,11 @@ namespace Tardis
                     pictureAxe.ResumeLayout(true);
                     panelOverFloor.Visible = false;
                     nAxeGif = 1;
-                    // Values of 1000 or less are treated as no timestamp found, and the boxes keep
-                    // their text. The range fields still take the raw values.
-                    if (Program.FirstTime > 1000)
+                    // Values of TimeRounding or less are treated as no timestamp found, and the boxes
+                    // keep their text. The range fields still take the raw values.
+                    if (Program.FirstTime > Program.TimeRounding)
                         textStartTime.Text = Program.TSToString(Program.FirstTime);
-                    if (Program.MaxTime > 1000)
+                    if (Program.MaxTime > Program.TimeRounding)
                         textEndTime.Text = Program.TSToString(Program.MaxTime);
                     fstartTime = Program.FirstTime;
                     fendTime = Program.MaxTime;
@@ -300,7 +300,7 @@ namespace Tardis
             buttonRedoOutput.Text = "Writing..";
             // Lets the "Writing.." caption paint before DoOutput runs on the UI thread.
             Application.DoEvents();
-            // The flag must be set before DoOutput; presumably it checks the flag while writing.
+            // The flag must be set before DoOutput, which writes only while it is set.
             Program._bProcessContinue = true;
             Program.DoOutput(fstartTime, fendTime);
             buttonRedoOutput.Text = saveText;
